@@ -22,6 +22,8 @@ namespace ExtractorNet {
 
 			try
 			{
+				args[1] = Path.GetFullPath(args[1]);
+				args[2] = Path.GetFullPath(args[2]);
 				string directory = Path.GetDirectoryName(args[1]);
 				if (!String.IsNullOrEmpty(directory))
 					Directory.SetCurrentDirectory(directory);

@@ -72,6 +72,21 @@ namespace ExtractorNet.Tests
 		}
 
 		[Fact]
+		public void RelativePathsWithAFolderPart()
+		{
+			MakeResx();
+			string parent = Path.GetDirectoryName(folder);
+			Directory.SetCurrentDirectory(parent);
+			string sub = Path.GetFileName(folder);
+			Assert.Equal(0, Run("r", sub + "/A.resx", sub + "/a.xml"));
+			Assert.True(System.IO.File.Exists(File("a.xml")));
+			WriteStrings(File("b.xml"), new CString("New", "Brand new", null));
+			Directory.SetCurrentDirectory(parent);
+			Assert.Equal(0, Run("w", sub + "/A.resx", sub + "/b.xml"));
+			Assert.Contains("New=Brand new", ReadResx(File("A.resx")));
+		}
+
+		[Fact]
 		public void FailuresReturnMinusOne()
 		{
 			Assert.Equal(-1, Run("r", MakeResx()));
