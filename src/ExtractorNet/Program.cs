@@ -11,8 +11,8 @@ namespace ExtractorNet {
 
 	class Program
 	{
-		static AssemblyName StringAseemblyName = new AssemblyName(typeof(string).Assembly.FullName);
-		static AssemblyName[] Assemblies = new AssemblyName[] { StringAseemblyName };
+		static AssemblyName StringAssemblyName = new AssemblyName(typeof(string).Assembly.FullName);
+		static AssemblyName[] Assemblies = new AssemblyName[] { StringAssemblyName };
 
 		[STAThread]
 		static int Main(string[] args)
