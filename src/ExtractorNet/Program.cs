@@ -99,8 +99,8 @@ namespace ExtractorNet {
 				values.Add(strings[i].key, node);
 			}
 			ResXResourceWriter writer = new ResXResourceWriter(fileName);
-			foreach (var value in values)
-				writer.AddResource((value as DictionaryEntry?).Value.Value as ResXDataNode);
+			foreach (DictionaryEntry value in values)
+				writer.AddResource(value.Value as ResXDataNode);
 			writer.Close();
 		}
 
